@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Class with no members.
+/// </summary>
+public class ConstantValue
+{
+	public ConstantValue()
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Title : MonoBehaviour {
+
+	/// <summary>
+	/// Loads scene 1 immediately on start.
+	/// </summary>
+	void Start () {
+		Application.LoadLevel(1);
+	}
+}
