@@ -157,7 +157,7 @@ public class Character : MonoBehaviour
 		objCont.Reset();
 		transform.position = firstPosVellaria;
 		controller.StopMove();
-		controller.transform.position = firstPosVellaria;
+		controller.transform.position = firstPosKoro;
 		Dialog.gameObject.SetActive(false);
 		
 		isTransition = false;
@@ -177,6 +177,12 @@ public class Character : MonoBehaviour
 		controller.speed += controller.speed * (PlayerParam.instance.CheckItemParam(PlayerParam.PowerType.DEFENCE)/100);
 		DestroyRate += (int)PlayerParam.instance.CheckItemParam(PlayerParam.PowerType.DESTROY);
 		
+		foreach (string part in new string[] { PlayerParam.instance.EBody, PlayerParam.instance.EHead, PlayerParam.instance.EShoulder, PlayerParam.instance.EFace }) {
+			// An empty slot has no set id.
+			if (part != string.Empty) {
+				BonusCount(part);
+			}
+		}
 		HokutoBonus();
 		IromaBonus();
 	}
@@ -247,6 +253,7 @@ public class Character : MonoBehaviour
 	{
 		tweet.text = tweet.text.Replace("{X0}", "" + score);
 		tweet.text += " #GravityVellaria ";
+		tweet.ShareTweet();
 	}
 
 	public void OpenFigyua()
