@@ -54,11 +54,12 @@ public class Jobs
 		Assert.True((expected - actual).magnitude <= within, actual + " is not within " + within + " of " + expected);
 	}
 
-	// Puts a pooled fruit or rice ball on the character for one frame.
+	// Puts a new fruit or rice ball on the character for one frame.
 	static GameObject Touch(string prefab)
 	{
-		GameObject obj = ObjectController.instance.PoolList[prefab].First(o => !o.activeSelf);
-		obj.SetActive(true);
+		GameObject obj = Object.Instantiate(Resources.Load(prefab)) as GameObject;
+		obj.name = prefab;
+		obj.transform.parent = ObjectController.instance.transform;
 		obj.transform.position = Chr.transform.position;
 		Run("wait 1");
 		return obj;
