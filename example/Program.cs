@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 public static class Program
 {
 	// The items' object names, indexed as in ItemParameter.json.
-	public static readonly string[] Items = { "00_normal", "01_maid", "02_iromahat", "03_glasses", "04_iromacape",
+	static readonly string[] Items = { "00_normal", "01_maid", "02_iromahat", "03_glasses", "04_iromacape",
 		"05_nekomimi", "06_mask", "07_armor", "08_hokutobody", "09_hokutohelm", "10_wings", "11_crown", "12_hokutoshoulder" };
 
 	static Dictionary<GameObject, Action<GameObject>> buttons = new Dictionary<GameObject, Action<GameObject>>();
@@ -64,7 +64,9 @@ public static class Program
 				Application.Frame();
 				break;
 			case "volume":
-				Object.FindObjectsOfType<UISlider>()[0].value = float.Parse(word[1]);
+				foreach (UISlider slider in Object.FindObjectsOfType<UISlider>()) {
+					slider.value = float.Parse(word[1]);
+				}
 				break;
 			case "load":
 				Application.Load(int.Parse(word[1]));
