@@ -265,15 +265,17 @@ namespace UnityEngine
 
 		public void StartCoroutine(IEnumerator routine)
 		{
-			Routine r = new Routine { owner = this, body = routine };
-			if (r.Step()) {
-				routines.Add(r);
-			}
+			Begin(routine, null);
 		}
 
 		public void StartCoroutine(string methodName)
 		{
-			Routine r = new Routine { owner = this, name = methodName, body = (IEnumerator)Send(methodName) };
+			Begin((IEnumerator)Send(methodName), methodName);
+		}
+
+		void Begin(IEnumerator routine, string methodName)
+		{
+			Routine r = new Routine { owner = this, name = methodName, body = routine };
 			if (r.Step()) {
 				routines.Add(r);
 			}
@@ -342,7 +344,6 @@ namespace UnityEngine
 			foreach (GameObject g in GameObject.scene.Where(g => !g.kept && g.transform.parent == null).ToArray()) {
 				Object.Destroy(g);
 			}
-			GameObject.scene.RemoveAll(g => g.destroyed);
 			loadedLevel = level;
 			levels[level]();
 			Console.WriteLine("[level " + level + " loaded]");

@@ -82,7 +82,15 @@ public class Jobs
 		Player.EShoulder = shoulder;
 		Player.EFace = face;
 		Run("load 1", "press start");
-		Assert.Equal("装備ボーナス発生！", Chr.notification.label.text);
+	}
+
+	// HP after one hit that neither luck nor destroy power can turn aside.
+	static int HpAfterPlainHit()
+	{
+		Chr.IgnoreRate = 0;
+		Chr.DestroyRate = 0;
+		Touch("mikan");
+		return Chr.HP;
 	}
 
 	[Fact]
@@ -355,18 +363,11 @@ public class Jobs
 	[Fact]
 	public void EquipmentPowersApplyInPlay()
 	{
-		Player.EBody = "07_armor";
-		Player.EHead = "11_crown";
-		Player.EShoulder = "12_hokutoshoulder";
-		Player.EFace = "06_mask";
-		Run("load 1", "press start");
+		Wear("07_armor", "11_crown", "12_hokutoshoulder", "06_mask");
 		Assert.Equal(20, Chr.IgnoreRate);
 		Assert.Equal(5, Chr.DestroyRate);
 		Assert.Equal(28f, Chr.controller.speed, 3);
-		Chr.IgnoreRate = 0;
-		Chr.DestroyRate = 0;
-		Touch("mikan");
-		Assert.Equal(42, Chr.HP);
+		Assert.Equal(42, HpAfterPlainHit());
 	}
 
 	[Theory]
@@ -376,12 +377,10 @@ public class Jobs
 	public void SetBonuses(string body, string head, string shoulder, int destroyRate, int ignoreRate, int hpAfterHit)
 	{
 		Wear(body, head, shoulder, "");
+		Assert.Equal("装備ボーナス発生！", Chr.notification.label.text);
 		Assert.Equal(destroyRate, Chr.DestroyRate);
 		Assert.Equal(ignoreRate, Chr.IgnoreRate);
-		Chr.IgnoreRate = 0;
-		Chr.DestroyRate = 0;
-		Touch("mikan");
-		Assert.Equal(hpAfterHit, Chr.HP);
+		Assert.Equal(hpAfterHit, HpAfterPlainHit());
 	}
 
 	[Fact]
