@@ -61,6 +61,7 @@ public class Character : MonoBehaviour
 	public UILabel DialogScore;
 
 	public WebPlayerTweetScript tweet;
+	string tweetText;
 
 	public static Character instance;
 	
@@ -69,6 +70,7 @@ public class Character : MonoBehaviour
 		instance = this;
 		firstPosVellaria = transform.position;
 		firstPosKoro = controller.transform.position;
+		tweetText = tweet.text;
 		// The character and guide must not collide, or they would push each other apart while
 		// following.
 		Physics.IgnoreCollision(charCollider, controller.collider);
@@ -162,7 +164,7 @@ public class Character : MonoBehaviour
 		
 		isTransition = false;
 		isDamaging = false;
-		StopCoroutine(Damaging());
+		StopCoroutine("Damaging");
 		charCollider.enabled = true;
 		body.SetActive(true);
 	}
@@ -251,7 +253,7 @@ public class Character : MonoBehaviour
 
 	public void Tweet()
 	{
-		tweet.text = tweet.text.Replace("{X0}", "" + score);
+		tweet.text = tweetText.Replace("{X0}", "" + score);
 		tweet.text += " #GravityVellaria ";
 		tweet.ShareTweet();
 	}
@@ -318,7 +320,7 @@ public class Character : MonoBehaviour
 		notification.SetText("いたっ!!", Color.white);
 		isDamaging = true;
 		PlaySE((int)SE.DAMAGE);
-		StartCoroutine(Damaging());
+		StartCoroutine("Damaging");
 	}
 
 	IEnumerator OpenEndDialog()

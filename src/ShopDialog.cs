@@ -48,15 +48,18 @@ public class ShopDialog : MonoBehaviour
 			comfirm(m_itemIndex,m_itemName);
 			break;
 		case "Cancel":
-			cancel();
+			if (cancel != null) {
+				cancel();
+			}
 			break;
 		}
 	}
 
 	public void Create(string itemName,Comfirm ok,Cancel ng = null)
 	{
-		// Clearing first keeps a single confirm handler per opened item.
+		// Clearing first keeps a single confirm and cancel handler per opened item.
 		comfirm = null;
+		cancel = null;
 
 		Parameter table = GameManager.instance.Param;
 

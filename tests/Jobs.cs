@@ -308,6 +308,12 @@ public class Jobs
 		Run("press tweet", "press store");
 		Assert.Contains("tweet?text=My%20score%3A%203%20%23GravityVellaria", output.ToString());
 		Assert.Contains("[open http://store.example/item/1/]", output.ToString());
+		// A second game tweets its own score under one hashtag.
+		Run("press retry");
+		Chr.HP = 1;
+		Touch("mikan");
+		Run("wait 61", "press tweet");
+		Assert.Contains("text=My%20score%3A%200%20%23GravityVellaria%20]", output.ToString());
 	}
 
 	[Fact]
@@ -327,6 +333,11 @@ public class Jobs
 		Assert.Equal("指揮力 :5", Label("lead").text);
 		Run("press 07_armor", "press Cancel");
 		Assert.Null(GameObject.Find("ShopDialog"));
+		// An opening keeps no cancel handler of an earlier one, and may have none.
+		Run("press 07_armor");
+		Object.FindObjectsOfType<ShopDialog>().Single().Create("06_mask", (index, name) => { });
+		Run("press Cancel");
+		Assert.NotNull(GameObject.Find("ShopDialog"));
 		Run("press back");
 		Assert.Equal(1, Application.loadedLevel);
 		Assert.Contains("\"EFace\":\"03_glasses\"", File.ReadAllText("PlayerParam.prefs"));
