@@ -285,11 +285,6 @@ namespace UnityEngine
 		{
 			routines.RemoveAll(r => ReferenceEquals(r.owner, this) && r.name == methodName);
 		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			routines.RemoveAll(r => r.body == routine);
-		}
 	}
 
 	class Routine
