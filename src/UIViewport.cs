@@ -34,10 +34,10 @@ public class UIViewport : MonoBehaviour
 				(br.x - tl.x) / Screen.width, (tl.y - br.y) / Screen.height);
 			// Orthographic size follows the rect height. With fullSize 1, a rect half the screen
 			// tall gives size 0.5.
-			float aspect = fullSize * rect.height;
+			float size = fullSize * rect.height;
 			// Assigned only when changed, so the camera is not touched every frame.
 			if (rect != mCam.rect) mCam.rect = rect;
-			if (mCam.orthographicSize != aspect) mCam.orthographicSize = aspect;
+			if (mCam.orthographicSize != size) mCam.orthographicSize = size;
 		}
 	}
 }
