@@ -75,7 +75,7 @@ public class PlayerParam : MonoBehaviour
 		DontDestroyOnLoad(transform.gameObject);
 		
 		// Item parameters must load before LoadParam, which sizes BoughtItem from them.
-		Parameter param = new Parameter();
+		new Parameter();
 		LoadParam();
 	}
 

@@ -61,8 +61,6 @@ public class ShopDialog : MonoBehaviour
 		comfirm = null;
 		cancel = null;
 
-		Parameter table = GameManager.instance.Param;
-
 		gameObject.SetActive(true);
 
 		m_itemIcon.spriteName = itemName;
