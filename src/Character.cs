@@ -36,7 +36,7 @@ public class Character : MonoBehaviour
 
 	public List<GravityObj> objList = new List<GravityObj>();
 
-	enum SE
+	public enum SE
 	{
 		DAMAGE,
 		DESTROY,

@@ -9,7 +9,7 @@ public class DamageObj : MonoBehaviour {
 			// DestroyRate is a percent chance that the obstacle is removed instead of causing
 			// damage.
 			if (chr.DestroyRate > Random.Range(0f, 100f)) {
-				chr.PlaySE(1);
+				chr.PlaySE((int)Character.SE.DESTROY);
 				chr.notification.SetText("ヒャッハー！　破壊だ！", Color.red);
 				gameObject.SetActive(false);
 				return;
